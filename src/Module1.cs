@@ -13,6 +13,8 @@ internal static int main()
   return 0;
 }
 
+[STAThread] internal static int Main() => main();
+
 [DllImport("winmm.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "PlaySoundW", SetLastError = true)]
 [SuppressUnmanagedCodeSecurity]
 internal static extern unsafe int PlaySoundW(char* p0, HINSTANCE__* p1, uint p2);

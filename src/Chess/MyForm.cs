@@ -100,25 +100,25 @@ namespace Chess
 			// The paths are relative, so they resolve against the current working directory, not
 			// the executable's folder. A missing file makes Image.FromFile throw, and the form is
 			// never created.
-			this.Image01 = Image.FromFile("Graphics\\01.png");
-			this.Image02 = Image.FromFile("Graphics\\02.png");
-			this.Image03 = Image.FromFile("Graphics\\03.png");
-			this.Image04 = Image.FromFile("Graphics\\04.png");
-			this.Image05 = Image.FromFile("Graphics\\05.png");
-			this.Image06 = Image.FromFile("Graphics\\06.png");
-			this.Image07 = Image.FromFile("Graphics\\07.png");
-			this.Image11 = Image.FromFile("Graphics\\11.png");
-			this.Image12 = Image.FromFile("Graphics\\12.png");
-			this.Image13 = Image.FromFile("Graphics\\13.png");
-			this.Image14 = Image.FromFile("Graphics\\14.png");
-			this.Image15 = Image.FromFile("Graphics\\15.png");
-			this.Image16 = Image.FromFile("Graphics\\16.png");
-			this.Image17 = Image.FromFile("Graphics\\17.png");
-			this.ImageRed = Image.FromFile("Graphics\\red.png");
-			this.ImageBlue = Image.FromFile("Graphics\\blue.png");
-			this.ImageWpromote = Image.FromFile("Graphics\\Wpromote.png");
-			this.ImageBpromote = Image.FromFile("Graphics\\Bpromote.png");
-			this.ImageSolve = Image.FromFile("Graphics\\Solve.png");
+			this.Image01 = Image.FromFile("Graphics/01.png");
+			this.Image02 = Image.FromFile("Graphics/02.png");
+			this.Image03 = Image.FromFile("Graphics/03.png");
+			this.Image04 = Image.FromFile("Graphics/04.png");
+			this.Image05 = Image.FromFile("Graphics/05.png");
+			this.Image06 = Image.FromFile("Graphics/06.png");
+			this.Image07 = Image.FromFile("Graphics/07.png");
+			this.Image11 = Image.FromFile("Graphics/11.png");
+			this.Image12 = Image.FromFile("Graphics/12.png");
+			this.Image13 = Image.FromFile("Graphics/13.png");
+			this.Image14 = Image.FromFile("Graphics/14.png");
+			this.Image15 = Image.FromFile("Graphics/15.png");
+			this.Image16 = Image.FromFile("Graphics/16.png");
+			this.Image17 = Image.FromFile("Graphics/17.png");
+			this.ImageRed = Image.FromFile("Graphics/red.png");
+			this.ImageBlue = Image.FromFile("Graphics/blue.png");
+			this.ImageWpromote = Image.FromFile("Graphics/Wpromote.png");
+			this.ImageBpromote = Image.FromFile("Graphics/Bpromote.png");
+			this.ImageSolve = Image.FromFile("Graphics/Solve.png");
 			// The flag stays false if InitializeComponent throws, so the finally block disposes
 			// the half-built form before the exception leaves the constructor.
 			bool flag = false;
@@ -247,6 +247,222 @@ namespace Chess
 			this.menuStrip1.PerformLayout();
 			base.ResumeLayout(false);
 			base.PerformLayout();
+		}
+
+		private unsafe void pictureBox1_Paint(object sender, PaintEventArgs e)
+		{
+			Image[] white = { null, this.Image01, this.Image02, this.Image03, this.Image04, this.Image05, this.Image06, this.Image07, this.Image04, this.Image06 };
+			Image[] black = { null, this.Image11, this.Image12, this.Image13, this.Image14, this.Image15, this.Image16, this.Image17, this.Image14, this.Image16 };
+			for (int y = 0; y < 8; y++)
+			{
+				for (int x = 0; x < 8; x++)
+				{
+					// Board coordinates: square = (y + 2) * 16 + x + 2, turned half round when not Standard.
+					int bx = this.Standard ? x : 7 - x;
+					int by = this.Standard ? y : 7 - y;
+					this.ulCorner = new Point(x * 48, y * 48);
+					if (this.bMouseClick && bx == this.from_x && by == this.from_y)
+					{
+						e.Graphics.DrawImage(this.ImageRed, this.ulCorner);
+					}
+					if ((this.sx != this.tx || this.sy != this.ty) && (bx == this.sx && by == this.sy || bx == this.tx && by == this.ty))
+					{
+						e.Graphics.DrawImage(this.ImageBlue, this.ulCorner);
+					}
+					int p = *((byte*)Module1.pos + by * 16 + bx + 34);
+					if ((p & 48) != 0)
+					{
+						e.Graphics.DrawImage(((p & 48) == this.SELForENEMY ? white : black)[p & 15], this.ulCorner);
+					}
+				}
+			}
+			this.ulCorner = new Point(384, 0);
+			if (this.promotion)
+			{
+				e.Graphics.DrawImage(this.SELForENEMY == 16 ? this.ImageWpromote : this.ImageBpromote, this.ulCorner);
+			}
+			if (this.SolvePut)
+			{
+				e.Graphics.DrawImage(this.ImageSolve, this.ulCorner);
+			}
+		}
+
+		private unsafe void pictureBox1_MouseClick(object sender, MouseEventArgs e)
+		{
+			int x = e.X / 48;
+			int y = e.Y / 48;
+			if (this.SolvePut)
+			{
+				// The palette: white's and black's pawn to king in two columns, and a blank cell below.
+				if (x >= 8 && y < 7)
+				{
+					this.SolvePiece = (byte)(y < 6 ? (x == 8 ? 16 : 32) + y + 1 : 0);
+				}
+				else if (x < 8)
+				{
+					*((byte*)Module1.pos + y * 16 + x + 34) = this.SolvePiece;
+					Module1.countPosition(Module1.pos);
+				}
+			}
+			else if (this.bSolve)
+			{
+				Play* play = (Play*)((IntPtr)Module1.think + 65580) + this.sI;
+				Module1.makePlay(Module1.pos, this.sI % 2 == 0 ? 16 : 32, play);
+				this.markPlay(play);
+				this.bSolve = ++this.sI < *(int*)((IntPtr)Module1.think + 65572);
+			}
+			else if (this.promotion)
+			{
+				if (x == 8 && y < 4)
+				{
+					this.promotion = false;
+					this.humanPlay(y + 1);
+				}
+			}
+			else if (x < 8 && !Module1.gameOver && this.SELForENEMY != 0)
+			{
+				if (!this.Standard)
+				{
+					x = 7 - x;
+					y = 7 - y;
+				}
+				if ((*((byte*)Module1.pos + y * 16 + x + 34) & 16) != 0)
+				{
+					this.bMouseClick = true;
+					this.from_x = x;
+					this.from_y = y;
+				}
+				else if (this.bMouseClick)
+				{
+					this.to_x = x;
+					this.to_y = y;
+					this.promotion = y == 0 && *((byte*)Module1.pos + this.from_y * 16 + this.from_x + 34) == 17;
+					this.humanPlay(this.promotion ? 1 : 0);
+				}
+			}
+			this.pictureBox1.Invalidate();
+		}
+
+		/// <summary>
+		/// Plays the human's move from (from_x, from_y) to (to_x, to_y) when it is legal, then the
+		/// computer answers. While promotion is set a legal move only waits for the choice.
+		/// </summary>
+		private unsafe void humanPlay(int pr)
+		{
+			Play* plays = stackalloc Play[256];
+			int n = Module1.legalPlays(Module1.pos, 16, plays);
+			for (int i = 0; i < n; i++)
+			{
+				if (*(byte*)(plays + i) == this.from_y * 16 + this.from_x + 34 && *((byte*)(plays + i) + 1) == this.to_y * 16 + this.to_x + 34 && *(int*)((IntPtr)(plays + i) + 8) == pr)
+				{
+					if (!this.promotion)
+					{
+						Module1.makePlay(Module1.pos, 16, plays + i);
+						this.bMouseClick = false;
+						this.pictureBox1.Refresh();
+						this.computerPlay();
+					}
+					return;
+				}
+			}
+			this.promotion = false;
+		}
+
+		private unsafe void computerPlay()
+		{
+			Play* plays = stackalloc Play[256];
+			if (Module1.thinkPlay(Module1.pos, Module1.think, 32, 3) == 0)
+			{
+				this.gameEnd(Module1.inCheck(Module1.pos, 32) != 0 ? "Checkmate: you win." : "Stalemate: draw.");
+				return;
+			}
+			Play* play = (Play*)((IntPtr)Module1.think + 65580);
+			Module1.makePlay(Module1.pos, 32, play);
+			this.markPlay(play);
+			if (Module1.legalPlays(Module1.pos, 16, plays) == 0)
+			{
+				this.gameEnd(Module1.inCheck(Module1.pos, 16) != 0 ? "Checkmate: the computer wins." : "Stalemate: draw.");
+			}
+		}
+
+		private void gameEnd(string text)
+		{
+			Module1.gameOver = true;
+			this.pictureBox1.Refresh();
+			MessageBox.Show(text);
+		}
+
+		private unsafe void markPlay(Play* play)
+		{
+			this.sx = *(byte*)play % 16 - 2;
+			this.sy = *(byte*)play / 16 - 2;
+			this.tx = *((byte*)play + 1) % 16 - 2;
+			this.ty = *((byte*)play + 1) / 16 - 2;
+		}
+
+		/// <summary>
+		/// SELForENEMY is the side that plays white: 16 when the human moves first.
+		/// </summary>
+		private unsafe void newGame(int sel, bool standard)
+		{
+			this.SELForENEMY = sel;
+			this.Standard = standard;
+			this.bMouseClick = this.promotion = this.SolvePut = this.bSolve = false;
+			this.sx = this.sy = this.tx = this.ty = 0;
+			Module1.gameOver = false;
+			Module1.startPosition(Module1.pos, sel);
+			this.pictureBox1.Refresh();
+			if (sel == 32)
+			{
+				this.computerPlay();
+			}
+			this.pictureBox1.Invalidate();
+		}
+
+		private void 先手AToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			this.newGame(16, true);
+		}
+
+		private void 後手BToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			this.newGame(32, true);
+		}
+
+		private void 先手CToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			this.newGame(16, false);
+		}
+
+		private void 後手DToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			this.newGame(32, false);
+		}
+
+		private unsafe void 入力IToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			this.newGame(16, true);
+			Module1.clearPosition(Module1.pos);
+			Module1.gameOver = true;
+			this.SolvePut = true;
+			this.SolvePiece = 0;
+			this.pictureBox1.Invalidate();
+		}
+
+		private unsafe void 解くLToolStripMenuItem_Click(object sender, EventArgs e)
+		{
+			if (*(int*)((IntPtr)Module1.pos + 4356) == 0 || *(int*)((IntPtr)Module1.pos + 4360) == 0)
+			{
+				MessageBox.Show("Place both kings first.");
+				return;
+			}
+			this.SolvePut = this.bMouseClick = this.promotion = false;
+			Module1.gameOver = true;
+			this.SolveDepth = Module1.solveMate(Module1.pos, Module1.think);
+			this.bSolve = this.SolveDepth != 0;
+			this.sI = 0;
+			this.pictureBox1.Refresh();
+			MessageBox.Show(this.bSolve ? "Mate in " + this.SolveDepth + "." : "No mate in 3 moves or fewer.");
 		}
 
 		private void 終了XToolStripMenuItem_Click(object sender, EventArgs e)
