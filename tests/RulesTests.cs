@@ -5,8 +5,8 @@ using Xunit;
 
 public unsafe class RulesTests
 {
-	// Lays out a FEN on Module1.pos with white as side 16 at the bottom. Castling rights give the
-	// unmoved codes; an en passant square makes the pawn beside it code 7.
+	// Lays out a FEN on Module1.pos, upper case as side 16 at the bottom. Castling rights give the
+	// unmoved codes (kings on column 6, or 5 when turned); an en passant square makes its pawn code 7.
 	internal static Position* Load(string fen)
 	{
 		Position* a = Module1.clearPosition(Module1.pos);
@@ -18,10 +18,12 @@ public unsafe class RulesTests
 			else if (char.IsDigit(ch)) sq += ch - '0';
 			else *((byte*)a + sq++) = (byte)((char.IsUpper(ch) ? 16 : 32) + " PNBRQK".IndexOf(char.ToUpper(ch)));
 		}
-		foreach (char ch in f[2])
+		foreach (char ch in f[2].Replace("-", ""))
 		{
-			int rook = "KQkq".IndexOf(ch) < 0 ? 0 : new[] { 153, 146, 41, 34 }["KQkq".IndexOf(ch)];
-			if (rook != 0) { *((byte*)a + rook) += 4; *((byte*)a + (rook & 240) + 6) = (byte)(rook < 128 ? 41 : 25); }
+			int side = char.IsUpper(ch) ? 16 : 32, row = side == 16 ? 144 : 32;
+			int king = *((byte*)a + row + 6) & 15, col = king == 6 || king == 9 ? 6 : 5;
+			*((byte*)a + row + col) = (byte)(side + 9);
+			*((byte*)a + row + ((col == 6) == (char.ToUpper(ch) == 'K') ? 9 : 2)) = (byte)(side + 8);
 		}
 		if (f[3] != "-") *((byte*)a + (f[3][1] == '6' ? 82 : 98) + f[3][0] - 'a') += 6;
 		Module1.countPosition(a);
@@ -45,6 +47,7 @@ public unsafe class RulesTests
 
 	[Theory]
 	[InlineData("r3k2r/p1ppqpb1/bn2pnp1/3PN3/1p2P3/2N2Q1p/PPPBBPPP/R3K2R w KQkq -", 3, 97862)]
+	[InlineData("r2k3r/pppbbppp/P1q2n2/3p2P1/3np3/1PNP2NB/1BPQPP1P/R2K3R b KQkq -", 3, 97862)]
 	[InlineData("8/2p5/3p4/KP5r/1R3p1k/8/4P1P1/8 w - -", 4, 43238)]
 	[InlineData("r3k2r/Pppp1ppp/1b3nbN/nP6/BBP1P3/q4N2/Pp1P2PP/R2Q1RK1 w kq -", 3, 9467)]
 	[InlineData("r2q1rk1/pP1p2pp/Q4n2/bbp1p3/Np6/1B3NBn/pPPP1PPP/R3K2R b KQ -", 3, 9467)]
