@@ -129,23 +129,23 @@ internal static unsafe int nextPiece(Position* a, int pos, int dir)
 /// </summary>
 internal static unsafe Think* ClearKiller(Think* a)
 {
-  void* voidPtr1 = (void*) ((IntPtr) a + 24 /*0x18*/ + 8);
-  uint num1 = 4096 /*0x1000*/;
+  void* voidPtr1 = (void*) ((IntPtr) a + 24 + 8);
+  uint num1 = 4096;
   do
   {
     --num1;
     *(int*) voidPtr1 = 0;
-    voidPtr1 = (void*) ((IntPtr) voidPtr1 + 16 /*0x10*/);
+    voidPtr1 = (void*) ((IntPtr) voidPtr1 + 16);
   }
   while (num1 > 0U);
   *(int*) ((IntPtr) a + 65572) = 0;
   void* voidPtr2 = (void*) ((IntPtr) a + 65580 + 8);
-  uint num3 = 64 /*0x40*/;
+  uint num3 = 64;
   do
   {
     --num3;
     *(int*) voidPtr2 = 0;
-    voidPtr2 = (void*) ((IntPtr) voidPtr2 + 16 /*0x10*/);
+    voidPtr2 = (void*) ((IntPtr) voidPtr2 + 16);
   }
   while (num3 > 0U);
   return a;
@@ -167,14 +167,14 @@ internal static unsafe void generateCastling(
       case 149:
         if ((int) *((byte*) a + 148) == 0 && (int) *((byte*) a + 147) == 0 && (int) *((byte*) a + 146) == 24 && *(int*) ((IntPtr) a + 1876) == 0 && *(int*) ((IntPtr) a + 1872) == 0 && *(int*) ((IntPtr) a + 1868) == 0)
         {
-          updatePosition(a, 16 /*0x10*/, playNum, playTop, 149, -2, 0, 0);
+          updatePosition(a, 16, playNum, playTop, 149, -2, 0, 0);
           return;
         }
         break;
       case 150:
         if ((int) *((byte*) a + 151) == 0 && (int) *((byte*) a + 152) == 0 && (int) *((byte*) a + 153) == 24 && *(int*) ((IntPtr) a + 1880) == 0 && *(int*) ((IntPtr) a + 1884) == 0 && *(int*) ((IntPtr) a + 1888) == 0)
         {
-          updatePosition(a, 16 /*0x10*/, playNum, playTop, 150, 2, 0, 0);
+          updatePosition(a, 16, playNum, playTop, 150, 2, 0, 0);
           return;
         }
         break;
@@ -182,21 +182,21 @@ internal static unsafe void generateCastling(
   }
   else
   {
-    if (SorE != 32 /*0x20*/)
+    if (SorE != 32)
       return;
     switch (*(int*) ((IntPtr) a + 4360))
     {
       case 37:
         if ((int) *((byte*) a + 36) == 0 && (int) *((byte*) a + 35) == 0 && (int) *((byte*) a + 34) == 40 && *(int*) ((IntPtr) a + 404) == 0 && *(int*) ((IntPtr) a + 400) == 0 && *(int*) ((IntPtr) a + 396) == 0)
         {
-          updatePosition(a, 32 /*0x20*/, playNum, playTop, 37, -2, 0, 0);
+          updatePosition(a, 32, playNum, playTop, 37, -2, 0, 0);
           return;
         }
         break;
       case 38:
         if ((int) *((byte*) a + 39) == 0 && (int) *((byte*) a + 40) == 0 && (int) *((byte*) a + 41) == 40 && *(int*) ((IntPtr) a + 408) == 0 && *(int*) ((IntPtr) a + 412) == 0 && *(int*) ((IntPtr) a + 416) == 0)
         {
-          updatePosition(a, 32 /*0x20*/, playNum, playTop, 38, 2, 0, 0);
+          updatePosition(a, 32, playNum, playTop, 38, 2, 0, 0);
           break;
         }
         break;
@@ -219,14 +219,14 @@ internal static unsafe void generateCastling_Reverse(
       case 149:
         if ((int) *((byte*) a + 150) == 0 && (int) *((byte*) a + 151) == 0 && (int) *((byte*) a + 152) == 0 && (int) *((byte*) a + 153) == 24 && *(int*) ((IntPtr) a + 1876) == 0 && *(int*) ((IntPtr) a + 1880) == 0 && *(int*) ((IntPtr) a + 1884) == 0)
         {
-          updatePosition(a, 16 /*0x10*/, playNum, playTop, 149, 2, 0, 0);
+          updatePosition(a, 16, playNum, playTop, 149, 2, 0, 0);
           return;
         }
         break;
       case 150:
         if ((int) *((byte*) a + 149) == 0 && (int) *((byte*) a + 148) == 0 && (int) *((byte*) a + 147) == 0 && (int) *((byte*) a + 146) == 24 && *(int*) ((IntPtr) a + 1880) == 0 && *(int*) ((IntPtr) a + 1876) == 0 && *(int*) ((IntPtr) a + 1872) == 0)
         {
-          updatePosition(a, 16 /*0x10*/, playNum, playTop, 150, -2, 0, 0);
+          updatePosition(a, 16, playNum, playTop, 150, -2, 0, 0);
           return;
         }
         break;
@@ -234,21 +234,21 @@ internal static unsafe void generateCastling_Reverse(
   }
   else
   {
-    if (SorE != 32 /*0x20*/)
+    if (SorE != 32)
       return;
     switch (*(int*) ((IntPtr) a + 4360))
     {
       case 37:
         if ((int) *((byte*) a + 38) == 0 && (int) *((byte*) a + 39) == 0 && (int) *((byte*) a + 40) == 0 && (int) *((byte*) a + 41) == 40 && *(int*) ((IntPtr) a + 404) == 0 && *(int*) ((IntPtr) a + 408) == 0 && *(int*) ((IntPtr) a + 412) == 0)
         {
-          updatePosition(a, 32 /*0x20*/, playNum, playTop, 37, 2, 0, 0);
+          updatePosition(a, 32, playNum, playTop, 37, 2, 0, 0);
           return;
         }
         break;
       case 38:
         if ((int) *((byte*) a + 37) == 0 && (int) *((byte*) a + 36) == 0 && (int) *((byte*) a + 35) == 0 && (int) *((byte*) a + 34) == 40 && *(int*) ((IntPtr) a + 408) == 0 && *(int*) ((IntPtr) a + 404) == 0 && *(int*) ((IntPtr) a + 400) == 0)
         {
-          updatePosition(a, 32 /*0x20*/, playNum, playTop, 38, -2, 0, 0);
+          updatePosition(a, 32, playNum, playTop, 38, -2, 0, 0);
           break;
         }
         break;
@@ -279,10 +279,10 @@ internal static unsafe void generatePlay(
       updatePosition(a, SorE, playNum, playTop, from, -32, pin, Rpin);
       break;
     case 33:
-      updatePosition(a, SorE, playNum, playTop, from, 16 /*0x10*/, pin, Rpin);
+      updatePosition(a, SorE, playNum, playTop, from, 16, pin, Rpin);
       updatePosition(a, SorE, playNum, playTop, from, 15, pin, Rpin);
       updatePosition(a, SorE, playNum, playTop, from, 17, pin, Rpin);
-      updatePosition(a, SorE, playNum, playTop, from, 32 /*0x20*/, pin, Rpin);
+      updatePosition(a, SorE, playNum, playTop, from, 32, pin, Rpin);
       break;
     case 18:
     case 34:
@@ -308,7 +308,7 @@ internal static unsafe void generatePlay(
     case 40:
       generateSlides(a, SorE, playNum, playTop, from, 1, pin, Rpin);
       generateSlides(a, SorE, playNum, playTop, from, -1, pin, Rpin);
-      generateSlides(a, SorE, playNum, playTop, from, 16 /*0x10*/, pin, Rpin);
+      generateSlides(a, SorE, playNum, playTop, from, 16, pin, Rpin);
       generateSlides(a, SorE, playNum, playTop, from, -16, pin, Rpin);
       break;
     case 21:
@@ -319,7 +319,7 @@ internal static unsafe void generatePlay(
       generateSlides(a, SorE, playNum, playTop, from, -15, pin, Rpin);
       generateSlides(a, SorE, playNum, playTop, from, 1, pin, Rpin);
       generateSlides(a, SorE, playNum, playTop, from, -1, pin, Rpin);
-      generateSlides(a, SorE, playNum, playTop, from, 16 /*0x10*/, pin, Rpin);
+      generateSlides(a, SorE, playNum, playTop, from, 16, pin, Rpin);
       generateSlides(a, SorE, playNum, playTop, from, -16, pin, Rpin);
       break;
     // Codes 25 and 41 try castling on both board orientations before the ordinary king steps. Both
@@ -346,7 +346,7 @@ internal static unsafe void Unmakecp(Position* a, int SorE, Play* play)
   switch (*(int*) ((IntPtr) play + 8))
   {
     case 0:
-      if (SorE == 16 /*0x10*/)
+      if (SorE == 16)
       {
         *((sbyte*) a + *((byte*) play + 1)) = (sbyte) 17;
         break;
@@ -354,7 +354,7 @@ internal static unsafe void Unmakecp(Position* a, int SorE, Play* play)
       *((sbyte*) a + *((byte*) play + 1)) = (sbyte) 33;
       break;
     case 1:
-      if (SorE == 16 /*0x10*/)
+      if (SorE == 16)
       {
         *((sbyte*) a + *((byte*) play + 1)) = (sbyte) 21;
         *(int*) ((IntPtr) a + 4372) += 8000;
@@ -364,7 +364,7 @@ internal static unsafe void Unmakecp(Position* a, int SorE, Play* play)
       *(int*) ((IntPtr) a + 4372) += -8000;
       break;
     case 2:
-      if (SorE == 16 /*0x10*/)
+      if (SorE == 16)
       {
         *((sbyte*) a + *((byte*) play + 1)) = (sbyte) 18;
         *(int*) ((IntPtr) a + 4372) += 2500;
@@ -374,7 +374,7 @@ internal static unsafe void Unmakecp(Position* a, int SorE, Play* play)
       *(int*) ((IntPtr) a + 4372) += -2500;
       break;
     case 3:
-      if (SorE == 16 /*0x10*/)
+      if (SorE == 16)
       {
         *((sbyte*) a + *((byte*) play + 1)) = (sbyte) 20;
         *(int*) ((IntPtr) a + 4372) += 4000;
@@ -384,7 +384,7 @@ internal static unsafe void Unmakecp(Position* a, int SorE, Play* play)
       *(int*) ((IntPtr) a + 4372) += -4000;
       break;
     case 4:
-      if (SorE == 16 /*0x10*/)
+      if (SorE == 16)
       {
         *((sbyte*) a + *((byte*) play + 1)) = (sbyte) 19;
         *(int*) ((IntPtr) a + 4372) += 2500;
@@ -418,7 +418,7 @@ internal static unsafe bucket* clear_bucket(bucket* a)
   {
     --num;
     *(int*) voidPtr = 0;
-    voidPtr = (void*) ((IntPtr) voidPtr + 16 /*0x10*/);
+    voidPtr = (void*) ((IntPtr) voidPtr + 16);
   }
   while (num > 0U);
   return a;
@@ -435,7 +435,7 @@ internal static unsafe data* clear_data(data* a)
   {
     --num;
     *(int*) voidPtr = 0;
-    voidPtr = (void*) ((IntPtr) voidPtr + 16 /*0x10*/);
+    voidPtr = (void*) ((IntPtr) voidPtr + 16);
   }
   while (num > 0U);
   return a;
@@ -446,8 +446,8 @@ internal static unsafe data* clear_data(data* a)
 /// </summary>
 internal static unsafe HashEntry* clear_hashEntry(HashEntry* a)
 {
-  *(int*) ((IntPtr) a + 16 /*0x10*/) = 0;
-  *(int*) ((IntPtr) a + 32 /*0x20*/) = 0;
+  *(int*) ((IntPtr) a + 16) = 0;
+  *(int*) ((IntPtr) a + 32) = 0;
   return a;
 }
 }
