@@ -63,7 +63,7 @@ internal static int min(int a, int b) => a < b ? a : b;
 internal static int SquareDistance(int p1, int p2) => Math.Max(Math.Abs(p1 % 16 - p2 % 16), Math.Abs(p1 / 16 - p2 / 16));
 
 [return: MarshalAs(UnmanagedType.U1)]
-internal static unsafe bool is_null(Play* a) => *(byte*) a == (byte) 0 && (int) *((byte*) a + 1) == 0;
+internal static unsafe bool is_null(Play* a) => *(byte*) a == 0 && *((byte*) a + 1) == 0;
 
 internal static unsafe Play* set_null_i(Play* a)
 {
@@ -119,7 +119,7 @@ internal static unsafe int nextPiece(Position* a, int pos, int dir)
   {
     pos += dir;
   }
-  while ((int) *((byte*) a + pos) == 0);
+  while (*((byte*) a + pos) == 0);
   return pos;
 }
 
@@ -165,14 +165,14 @@ internal static unsafe void generateCastling(
       // Squares 148 and 147 must be empty and 146 must hold code 24. The three ints at 1868 to
       // 1876 must also be 0, one for each square the king crosses.
       case 149:
-        if ((int) *((byte*) a + 148) == 0 && (int) *((byte*) a + 147) == 0 && (int) *((byte*) a + 146) == 24 && *(int*) ((IntPtr) a + 1876) == 0 && *(int*) ((IntPtr) a + 1872) == 0 && *(int*) ((IntPtr) a + 1868) == 0)
+        if (*((byte*) a + 148) == 0 && *((byte*) a + 147) == 0 && *((byte*) a + 146) == 24 && *(int*) ((IntPtr) a + 1876) == 0 && *(int*) ((IntPtr) a + 1872) == 0 && *(int*) ((IntPtr) a + 1868) == 0)
         {
           updatePosition(a, 16, playNum, playTop, 149, -2, 0, 0);
           return;
         }
         break;
       case 150:
-        if ((int) *((byte*) a + 151) == 0 && (int) *((byte*) a + 152) == 0 && (int) *((byte*) a + 153) == 24 && *(int*) ((IntPtr) a + 1880) == 0 && *(int*) ((IntPtr) a + 1884) == 0 && *(int*) ((IntPtr) a + 1888) == 0)
+        if (*((byte*) a + 151) == 0 && *((byte*) a + 152) == 0 && *((byte*) a + 153) == 24 && *(int*) ((IntPtr) a + 1880) == 0 && *(int*) ((IntPtr) a + 1884) == 0 && *(int*) ((IntPtr) a + 1888) == 0)
         {
           updatePosition(a, 16, playNum, playTop, 150, 2, 0, 0);
           return;
@@ -187,14 +187,14 @@ internal static unsafe void generateCastling(
     switch (*(int*) ((IntPtr) a + 4360))
     {
       case 37:
-        if ((int) *((byte*) a + 36) == 0 && (int) *((byte*) a + 35) == 0 && (int) *((byte*) a + 34) == 40 && *(int*) ((IntPtr) a + 404) == 0 && *(int*) ((IntPtr) a + 400) == 0 && *(int*) ((IntPtr) a + 396) == 0)
+        if (*((byte*) a + 36) == 0 && *((byte*) a + 35) == 0 && *((byte*) a + 34) == 40 && *(int*) ((IntPtr) a + 404) == 0 && *(int*) ((IntPtr) a + 400) == 0 && *(int*) ((IntPtr) a + 396) == 0)
         {
           updatePosition(a, 32, playNum, playTop, 37, -2, 0, 0);
           return;
         }
         break;
       case 38:
-        if ((int) *((byte*) a + 39) == 0 && (int) *((byte*) a + 40) == 0 && (int) *((byte*) a + 41) == 40 && *(int*) ((IntPtr) a + 408) == 0 && *(int*) ((IntPtr) a + 412) == 0 && *(int*) ((IntPtr) a + 416) == 0)
+        if (*((byte*) a + 39) == 0 && *((byte*) a + 40) == 0 && *((byte*) a + 41) == 40 && *(int*) ((IntPtr) a + 408) == 0 && *(int*) ((IntPtr) a + 412) == 0 && *(int*) ((IntPtr) a + 416) == 0)
         {
           updatePosition(a, 32, playNum, playTop, 38, 2, 0, 0);
           break;
@@ -217,14 +217,14 @@ internal static unsafe void generateCastling_Reverse(
     switch (*(int*) ((IntPtr) a + 4356))
     {
       case 149:
-        if ((int) *((byte*) a + 150) == 0 && (int) *((byte*) a + 151) == 0 && (int) *((byte*) a + 152) == 0 && (int) *((byte*) a + 153) == 24 && *(int*) ((IntPtr) a + 1876) == 0 && *(int*) ((IntPtr) a + 1880) == 0 && *(int*) ((IntPtr) a + 1884) == 0)
+        if (*((byte*) a + 150) == 0 && *((byte*) a + 151) == 0 && *((byte*) a + 152) == 0 && *((byte*) a + 153) == 24 && *(int*) ((IntPtr) a + 1876) == 0 && *(int*) ((IntPtr) a + 1880) == 0 && *(int*) ((IntPtr) a + 1884) == 0)
         {
           updatePosition(a, 16, playNum, playTop, 149, 2, 0, 0);
           return;
         }
         break;
       case 150:
-        if ((int) *((byte*) a + 149) == 0 && (int) *((byte*) a + 148) == 0 && (int) *((byte*) a + 147) == 0 && (int) *((byte*) a + 146) == 24 && *(int*) ((IntPtr) a + 1880) == 0 && *(int*) ((IntPtr) a + 1876) == 0 && *(int*) ((IntPtr) a + 1872) == 0)
+        if (*((byte*) a + 149) == 0 && *((byte*) a + 148) == 0 && *((byte*) a + 147) == 0 && *((byte*) a + 146) == 24 && *(int*) ((IntPtr) a + 1880) == 0 && *(int*) ((IntPtr) a + 1876) == 0 && *(int*) ((IntPtr) a + 1872) == 0)
         {
           updatePosition(a, 16, playNum, playTop, 150, -2, 0, 0);
           return;
@@ -239,14 +239,14 @@ internal static unsafe void generateCastling_Reverse(
     switch (*(int*) ((IntPtr) a + 4360))
     {
       case 37:
-        if ((int) *((byte*) a + 38) == 0 && (int) *((byte*) a + 39) == 0 && (int) *((byte*) a + 40) == 0 && (int) *((byte*) a + 41) == 40 && *(int*) ((IntPtr) a + 404) == 0 && *(int*) ((IntPtr) a + 408) == 0 && *(int*) ((IntPtr) a + 412) == 0)
+        if (*((byte*) a + 38) == 0 && *((byte*) a + 39) == 0 && *((byte*) a + 40) == 0 && *((byte*) a + 41) == 40 && *(int*) ((IntPtr) a + 404) == 0 && *(int*) ((IntPtr) a + 408) == 0 && *(int*) ((IntPtr) a + 412) == 0)
         {
           updatePosition(a, 32, playNum, playTop, 37, 2, 0, 0);
           return;
         }
         break;
       case 38:
-        if ((int) *((byte*) a + 37) == 0 && (int) *((byte*) a + 36) == 0 && (int) *((byte*) a + 35) == 0 && (int) *((byte*) a + 34) == 40 && *(int*) ((IntPtr) a + 408) == 0 && *(int*) ((IntPtr) a + 404) == 0 && *(int*) ((IntPtr) a + 400) == 0)
+        if (*((byte*) a + 37) == 0 && *((byte*) a + 36) == 0 && *((byte*) a + 35) == 0 && *((byte*) a + 34) == 40 && *(int*) ((IntPtr) a + 408) == 0 && *(int*) ((IntPtr) a + 404) == 0 && *(int*) ((IntPtr) a + 400) == 0)
         {
           updatePosition(a, 32, playNum, playTop, 38, -2, 0, 0);
           break;
@@ -268,7 +268,7 @@ internal static unsafe void generatePlay(
   // Dispatches on the piece code in the square byte at offset from. Codes 17 to 25 and 33 to 41
   // are handled in matching pairs, with white meaning SorE 16 and black meaning SorE 32. Any other
   // byte, including 0, adds no moves.
-  switch ((int) *((byte*) a + from))
+  switch (*((byte*) a + from))
   {
     // Code 17 pushes toward lower indices (-16, -32) and captures on -15 and -17, while code 33
     // mirrors this with positive steps. The double push is passed on without any rank check here.
