@@ -129,25 +129,25 @@ internal static unsafe int nextPiece(Position* a, int pos, int dir)
 /// </summary>
 internal static unsafe Think* ClearKiller(Think* a)
 {
-  void* voidPtr1 = (void*) ((IntPtr) a + 24 + 8);
-  uint num1 = 4096;
+  void* killer = (void*) ((IntPtr) a + 24 + 8);
+  uint killers = 4096;
   do
   {
-    --num1;
-    *(int*) voidPtr1 = 0;
-    voidPtr1 = (void*) ((IntPtr) voidPtr1 + 16);
+    --killers;
+    *(int*) killer = 0;
+    killer = (void*) ((IntPtr) killer + 16);
   }
-  while (num1 > 0U);
+  while (killers > 0U);
   *(int*) ((IntPtr) a + 65572) = 0;
-  void* voidPtr2 = (void*) ((IntPtr) a + 65580 + 8);
-  uint num3 = 64;
+  void* play = (void*) ((IntPtr) a + 65580 + 8);
+  uint plays = 64;
   do
   {
-    --num3;
-    *(int*) voidPtr2 = 0;
-    voidPtr2 = (void*) ((IntPtr) voidPtr2 + 16);
+    --plays;
+    *(int*) play = 0;
+    play = (void*) ((IntPtr) play + 16);
   }
-  while (num3 > 0U);
+  while (plays > 0U);
   return a;
 }
 
@@ -397,14 +397,14 @@ internal static unsafe void Unmakecp(Position* a, int SorE, Play* play)
 }
 
 /// <summary>
-/// Keeps the low 14 bits of A_0.
+/// Keeps the low 14 bits of stamp.
 /// </summary>
-internal static unsafe ulong age(Standard* a, ulong A_0) => A_0 & 16383UL;
+internal static unsafe ulong age(Standard* a, ulong stamp) => stamp & 16383UL;
 
 /// <summary>
 /// Counts modulo 16383, so the value wraps from 16382 to 0.
 /// </summary>
-internal static unsafe ulong inc_age(Standard* a, ulong A_0) => (A_0 + 1UL) % 16383UL;
+internal static unsafe ulong inc_age(Standard* a, ulong stamp) => (stamp + 1UL) % 16383UL;
 
 /// <summary>
 /// Zeroes one int at offset 20 inside each of 16 slots of 16 bytes. The other fields in each slot
@@ -412,15 +412,15 @@ internal static unsafe ulong inc_age(Standard* a, ulong A_0) => (A_0 + 1UL) % 16
 /// </summary>
 internal static unsafe bucket* clear_bucket(bucket* a)
 {
-  void* voidPtr = (void*) ((IntPtr) a + 12 + 8);
-  uint num = 16U;
+  void* slot = (void*) ((IntPtr) a + 12 + 8);
+  uint slots = 16U;
   do
   {
-    --num;
-    *(int*) voidPtr = 0;
-    voidPtr = (void*) ((IntPtr) voidPtr + 16);
+    --slots;
+    *(int*) slot = 0;
+    slot = (void*) ((IntPtr) slot + 16);
   }
-  while (num > 0U);
+  while (slots > 0U);
   return a;
 }
 
@@ -429,15 +429,15 @@ internal static unsafe bucket* clear_bucket(bucket* a)
 /// </summary>
 internal static unsafe data* clear_data(data* a)
 {
-  void* voidPtr = (void*) ((IntPtr) a + 4 + 8);
-  uint num = 16U;
+  void* slot = (void*) ((IntPtr) a + 4 + 8);
+  uint slots = 16U;
   do
   {
-    --num;
-    *(int*) voidPtr = 0;
-    voidPtr = (void*) ((IntPtr) voidPtr + 16);
+    --slots;
+    *(int*) slot = 0;
+    slot = (void*) ((IntPtr) slot + 16);
   }
-  while (num > 0U);
+  while (slots > 0U);
   return a;
 }
 

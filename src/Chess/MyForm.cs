@@ -65,18 +65,18 @@ namespace Chess
 		/// throws.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose(bool A_0)
+		protected override void Dispose(bool disposing)
 		{
 			try
 			{
-				if (A_0)
+				if (disposing)
 				{
 					this.DisposeComponents();
 				}
 			}
 			finally
 			{
-				base.Dispose(A_0);
+				base.Dispose(disposing);
 			}
 		}
 
@@ -119,17 +119,17 @@ namespace Chess
 			this.ImageWpromote = Image.FromFile("Graphics/Wpromote.png");
 			this.ImageBpromote = Image.FromFile("Graphics/Bpromote.png");
 			this.ImageSolve = Image.FromFile("Graphics/Solve.png");
-			// The flag stays false if InitializeComponent throws, so the finally block disposes
+			// initialized stays false if InitializeComponent throws, so the finally block disposes
 			// the half-built form before the exception leaves the constructor.
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
