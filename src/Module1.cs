@@ -9,7 +9,7 @@ internal partial class Module1
 internal static int main()
 {
   // Blocks until the main form closes.
-  Application.Run((Form) new MyForm());
+  Application.Run(new MyForm());
   return 0;
 }
 

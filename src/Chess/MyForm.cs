@@ -82,12 +82,10 @@ namespace Chess
 
 		private void DisposeComponents()
 		{
-			// The container is read once into a local, and disposal is skipped when no components
-			// were ever added.
-			Container container = this.components;
-			if (container != null)
+			// Disposal is skipped when no components were ever added.
+			if (this.components != null)
 			{
-				((IDisposable)container).Dispose();
+				this.components.Dispose();
 			}
 		}
 
