@@ -50,7 +50,7 @@ internal static extern void Sleep(uint p0);
 /// <summary>
 /// Passes straight through to the C runtime's 64-bit time call.
 /// </summary>
-internal static unsafe long studio_time(long* _Time) => _time64(_Time);
+internal static unsafe long time(long* _Time) => _time64(_Time);
 
 internal static int max(int a, int b) => a > b ? a : b;
 
