@@ -30,8 +30,8 @@ internal struct _iobuf { }
 
 internal partial class Module1
 {
-internal static unsafe Position* pos = clearPosition((Position*) Marshal.AllocHGlobal(4376));
-internal static unsafe Think* think = (Think*) Marshal.AllocHGlobal(66604);
+internal static unsafe Position* pos = clearPosition((Position*) Marshal.AllocHGlobal(sizeof(Position)));
+internal static unsafe Think* think = (Think*) Marshal.AllocHGlobal(sizeof(Think));
 internal static bool gameOver;
 
 // Piece values by kind (code & 15), and the steps: 0..3 straight, 4..7 diagonal, 8..15 knight.
@@ -43,7 +43,7 @@ internal static readonly int[] dirs = { 1, -1, 16, -16, 15, -15, 17, -17, 14, -1
 /// </summary>
 internal static unsafe Position* clearPosition(Position* a)
 {
-  for (int i = 0; i < 4376; i++)
+  for (int i = 0; i < sizeof(Position); i++)
     *((byte*) a + i) = (byte) (i < 256 && (i / 16 < 2 || i / 16 > 9 || i % 16 < 2 || i % 16 > 9) ? 64 : 0);
   return a;
 }
