@@ -17,15 +17,15 @@ internal static int main()
 
 [DllImport("winmm.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "PlaySoundW", SetLastError = true)]
 [SuppressUnmanagedCodeSecurity]
-internal static extern unsafe int PlaySoundW(char* p0, HINSTANCE__* p1, uint p2);
+internal static extern unsafe int PlaySoundW(char* pszSound, HINSTANCE__* hmod, uint fdwSound);
 
 [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_time64", SetLastError = true)]
 [SuppressUnmanagedCodeSecurity]
-internal static extern unsafe long _time64(long* p0);
+internal static extern unsafe long _time64(long* destTime);
 
 [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "fopen_s", SetLastError = true)]
 [SuppressUnmanagedCodeSecurity]
-internal static extern unsafe int fopen_s(_iobuf** p0, sbyte* p1, sbyte* p2);
+internal static extern unsafe int fopen_s(_iobuf** pFile, sbyte* filename, sbyte* mode);
 
 [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "rand", SetLastError = true)]
 [SuppressUnmanagedCodeSecurity]
@@ -33,11 +33,11 @@ internal static extern int rand();
 
 [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "fclose", SetLastError = true)]
 [SuppressUnmanagedCodeSecurity]
-internal static extern unsafe int fclose(_iobuf* p0);
+internal static extern unsafe int fclose(_iobuf* stream);
 
 [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "srand", SetLastError = true)]
 [SuppressUnmanagedCodeSecurity]
-internal static extern void srand(uint p0);
+internal static extern void srand(uint seed);
 
 [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "clock", SetLastError = true)]
 [SuppressUnmanagedCodeSecurity]
@@ -45,7 +45,7 @@ internal static extern int clock();
 
 [DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "Sleep", SetLastError = true)]
 [SuppressUnmanagedCodeSecurity]
-internal static extern void Sleep(uint p0);
+internal static extern void Sleep(uint dwMilliseconds);
 
 /// <summary>
 /// Passes straight through to the C runtime's 64-bit time call.
